@@ -328,7 +328,7 @@ namespace GALMEREX
             //复制文件夹下的文件
             for (int i = 0; i < strFiles.Length; i++)
             {
-                string strFileName = strFiles[i].Substring(strFiles[i].LastIndexOf("\\") + 1, strFiles[i].Length - strFiles[i].LastIndexOf("\\") - 1);
+                string strFileName = Path.GetFileName(strFiles[i]);
                 System.IO.File.Copy(strFiles[i], strToPath + "\\" + strFolderName + "\\" + strFileName, true);
             }
 
@@ -340,7 +340,7 @@ namespace GALMEREX
             for (int j = 0; j < item.Length; j++)
             {
                 //组合文件路径
-                string strPath = strFromPath + "\\" + item[j].ToString();
+                string strPath = strFromPath + "\\" + item[j].Name;
                 //递归遍历文件夹
                 CopyFolder(strPath, strToPath + "\\" + strFolderName);
             }

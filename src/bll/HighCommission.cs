@@ -284,11 +284,10 @@ namespace GALMEREX.bll
                         getHighCommissionResult = MyReuest.HttpRequest("http://pub.alimama.com/pubauc/applyForCommonCampaign.json", MyAliCookie);
                     }
                     //申请高效计划
-                    if ( mmCId != string.Empty)
+                    if (maxRateCanApply == false && mmCId != string.Empty)
                     {
-                        // mmProperties turns false only when a campaign is picked, so mmCId is
-                        // always set here and this application is sent even if that campaign's
-                        // Exist was true.
+                        // Applies for the overall best only when its Exist was false, like the
+                        // two applications above.
                         MyReuest.SetDefault();
                         MyReuest.Method = "POST";
                         postData = string.Empty;

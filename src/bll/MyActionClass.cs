@@ -105,7 +105,7 @@ namespace GALMEREX.bll
                             // Type 0 with Content.
                             send.Type = 1;
                             send.ImagePath = Application.StartupPath + @"\ImageDir\" + text3;
-                            send.FromUserName = webtool.wxAction.wxUserName;
+                            send.FromUserName = MainForm.wx.wxUserName;
                             send.ToUserName = toUserNameStr;
                             wxAction.ActionData = send;
                             MainForm.wx.ActionList.Add(wxAction);
@@ -120,7 +120,7 @@ namespace GALMEREX.bll
                         MyInfoClass.wxActionInfo_send send = new MyInfoClass.wxActionInfo_send();
                         send.Type = 0;
                         send.Content = ListStr;
-                        send.FromUserName = webtool.wxAction.wxUserName;
+                        send.FromUserName = MainForm.wx.wxUserName;
                         send.ToUserName = toUserNameStr;
                         wxAction.ActionData = send;
                         MainForm.wx.ActionList.Add(wxAction);
@@ -137,7 +137,7 @@ namespace GALMEREX.bll
                 MyInfoClass.wxActionInfo_send send = new MyInfoClass.wxActionInfo_send();
                 send.Type = 0;
                 send.Content = Content;
-                send.FromUserName = webtool.wxAction.wxUserName;
+                send.FromUserName = MainForm.wx.wxUserName;
                 send.ToUserName = toUserNameStr;
                 wxAction.ActionData = send;
                 MainForm.wx.ActionList.Add(wxAction);

@@ -111,6 +111,11 @@ namespace GALMEREX.bll
         public List<List_webwxsync> synckey = new List<List_webwxsync>();
 
         /// <summary>
+        /// tparam 待执行的动作列表
+        /// </summary>
+        public List<wxActionInfo> ActionList = new List<wxActionInfo>();
+
+        /// <summary>
         /// tparam 配置系统 方法 index ，索引值。      
         /// </summary>
         public int index = 0;

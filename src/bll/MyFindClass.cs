@@ -866,7 +866,7 @@ namespace GALMEREX.bll
             // GroupManageList for this grouproomid, and 0 otherwise.
             int state;
             state = 0;
-            if (username == wxAction.wxUserName)
+            if (username == MyForm.MainForm.wx.wxUserName)
             {
                 state = 3;
             }
@@ -894,7 +894,7 @@ namespace GALMEREX.bll
             // skips the contact-list lookup. username is used only for the level-3 test.
             int state;
             state = 0;
-            if (username == wxAction.wxUserName)
+            if (username == MyForm.MainForm.wx.wxUserName)
             {
                 state = 3;
             }
@@ -917,7 +917,7 @@ namespace GALMEREX.bll
         /// </summary>
         public static bool IsCreatMan(string username, string groupusername)
         {
-            if (wxAction.wxUserName == username) return true;
+            if (MyForm.MainForm.wx.wxUserName == username) return true;
             lock (MyForm.MainForm.wx.GroupList)
             {
                 // Note the lock order: GroupList is held here while User_UserNameToUin below takes

@@ -271,7 +271,7 @@ namespace GALMEREX.bll
 
             bool ProcessSucceeded = false;
             if (srcTable == null) return false;
-            DataTable dtChanges = srcTable.Clone();
+            DataTable dtChanges = srcTable.GetChanges();
             lock (lockvalue)
             {
                 int times = 10;

@@ -38,6 +38,7 @@ namespace GALMEREX.MyForm
             this.txtLog.ScrollBars = System.Windows.Forms.ScrollBars.Vertical;
             this.txtLog.Size = new System.Drawing.Size(360, 180);
             this.txtLog.TabIndex = 0;
+            this.txtLog.TabStop = false;
             // 
             // lblVer
             // 

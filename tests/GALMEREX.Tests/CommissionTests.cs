@@ -135,11 +135,10 @@ namespace GALMEREX.Tests
                 reply = "{\"error\":\"busy\"}";
                 Assert.Equal("http://shop.example/b", MyConvertClass.GetShortUrl("http://shop.example/b"));
             }
-            using (new TestServer((r, rsp) => "").UseAsProxy())
-            {
-                System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:" + TestServer.FreePort());
-                Assert.Equal("http://shop.example/c", MyConvertClass.GetShortUrl("http://shop.example/c"));
-            }
+            System.Net.IWebProxy old = System.Net.WebRequest.DefaultWebProxy;
+            System.Net.WebRequest.DefaultWebProxy = new System.Net.WebProxy("http://127.0.0.1:" + TestServer.FreePort());
+            Assert.Equal("http://shop.example/c", MyConvertClass.GetShortUrl("http://shop.example/c"));
+            System.Net.WebRequest.DefaultWebProxy = old;
         }
 
         [Fact]

@@ -74,7 +74,8 @@ namespace GALMEREX
             }
             catch
             {
-                return "";
+                //失败交给调用者，Main 提示网络超时
+                throw;
             }
             finally
             {
@@ -117,7 +118,6 @@ namespace GALMEREX
         {
             try
             {
-                File.OpenRead(fileName);
                 FileStream file = File.OpenRead(fileName);
                 System.Security.Cryptography.MD5 md5 = new System.Security.Cryptography.MD5CryptoServiceProvider();
                 byte[] retVal = md5.ComputeHash(file);

@@ -193,7 +193,7 @@ namespace GALMEREX.bll
                         postData = string.Empty;
                         postData += "campId=" + mmCId;
                         postData += "&keeperid=" + mmShopKeeperID;
-                        postData += "&applyreason=" + Properties.Settings.Default.reason;
+                        postData += "&applyreason=" + System.Web.HttpUtility.UrlEncode(Properties.Settings.Default.reason, Encoding.UTF8);
                         postData += "&t=" + UNIX_TIMESTAMP(DateTime.Now);
                         postData += "&_tb_token_=" + MyAliCookie.GetCookieValue("_tb_token_");
                         postData += "&pvid=" + pvId;
@@ -276,7 +276,7 @@ namespace GALMEREX.bll
                         postData = string.Empty;
                         postData += "campId=" + mmCId_optimization;
                         postData += "&keeperid=" + mmShopKeeperID_optimization;
-                        postData += "&applyreason=" + Properties.Settings.Default.reason;
+                        postData += "&applyreason=" + System.Web.HttpUtility.UrlEncode(Properties.Settings.Default.reason, Encoding.UTF8);
                         postData += "&t=" + UNIX_TIMESTAMP(DateTime.Now);
                         postData += "&_tb_token_=" + MyAliCookie.GetCookieValue("_tb_token_");
                         postData += "&pvid=" + pvId;
@@ -293,7 +293,7 @@ namespace GALMEREX.bll
                         postData = string.Empty;
                         postData += "campId=" + mmCId;
                         postData += "&keeperid=" + mmShopKeeperID;
-                        postData += "&applyreason=" + Properties.Settings.Default.reason;
+                        postData += "&applyreason=" + System.Web.HttpUtility.UrlEncode(Properties.Settings.Default.reason, Encoding.UTF8);
                         postData += "&t=" + UNIX_TIMESTAMP(DateTime.Now);
                         postData += "&_tb_token_=" + MyAliCookie.GetCookieValue("_tb_token_");
                         postData += "&pvid=" + pvId;

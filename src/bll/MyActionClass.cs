@@ -36,10 +36,11 @@ namespace GALMEREX.bll
             {
                 Directory.CreateDirectory(Application.StartupPath + @"\ImageDir");
             }
-            // An existing file of the same name is kept, so a different image with a reused name
-            // is sent as the older copy.
-            if(!File.Exists(Application.StartupPath + @"\ImageDir\" + od.SafeFileName))
-            File.Copy(od.FileName, Application.StartupPath + @"\ImageDir\" + od.SafeFileName);
+            // A different image with a reused name replaces the older copy; the same image, or the
+            // file chosen from ImageDir itself, is left as it is.
+            if(!File.Exists(Application.StartupPath + @"\ImageDir\" + od.SafeFileName)
+                || !File.ReadAllBytes(Application.StartupPath + @"\ImageDir\" + od.SafeFileName).SequenceEqual(File.ReadAllBytes(od.FileName)))
+            File.Copy(od.FileName, Application.StartupPath + @"\ImageDir\" + od.SafeFileName, true);
         }
 
         /// <summary>
@@ -67,8 +68,7 @@ namespace GALMEREX.bll
                         ConLists.Add(text);
                         conList = conList.Substring(conList.IndexOf(@"[图片,") + @"[图片,".Length);
                         // A marker with no closing ] makes IndexOf return -1 and Substring throw.
-                        // The empty catch below then keeps the segments gathered so far and drops
-                        // the rest.
+                        // The catch below then keeps the rest, marker included, as plain text.
                         text2 = conList.Substring(0, conList.IndexOf("]"));
                         ConLists.Add("图片," + text2);
                         conList = conList.Substring(conList.IndexOf("]") + "]".Length);
@@ -77,7 +77,9 @@ namespace GALMEREX.bll
                         ConLists.Add(conList);
                 }
                 catch
-                { }
+                {
+                    ConLists.Add(@"[图片," + conList);
+                }
                 foreach (string ListStr in ConLists.ToArray())
                 {
                     // Segments made only of whitespace or line breaks are skipped; other segments
@@ -89,9 +91,8 @@ namespace GALMEREX.bll
                     if (ListStr.StartsWith("图片,"))
                     {
                         string text3 = string.Empty;
-                        // Only the text between the first and second comma is taken as the file
-                        // name.
-                        text3 = ListStr.Split(',')[1].Trim();
+                        // All the text after the first comma is the file name, commas included.
+                        text3 = ListStr.Substring("图片,".Length).Trim();
                         // An image not found in ImageDir is dropped without notice.
                         if (File.Exists(Application.StartupPath + @"\ImageDir\" + text3))
                         {

@@ -4,8 +4,8 @@
  * encoding, and substring cuts between marker strings. The two multipart builders read a file
  * through ReadFile_, use SubString_Last to take its extension as the image subtype, and return the
  * finished request body as bytes. Emoji handling is a chain: GetEmoji rewrites emoji span tags to
- * [e]code[/e], reads each hex code with ChangUnicodeToUTF16, and turns it into a surrogate pair
- * with EmojiCodeToUTF16String and EmojiToUTF16. GetShortUrl posts a link to a shortening service
+ * [e]code[/e], reads each hex code with ChangUnicodeToUTF16, and turns it into its character (a
+ * surrogate pair above 0xFFFF) with EmojiCodeToUTF16String and EmojiToUTF16. GetShortUrl posts a link to a shortening service
  * and falls back to the input.
  */
 using System;
@@ -120,10 +120,10 @@ namespace GALMEREX.bll
             try
             {
                 b = Convert.FromBase64String(Base64Str);
-                using (MemoryStream m = new MemoryStream(b))
-                {
-                    return System.Drawing.Image.FromStream(m);
-                }
+                // GDI+ reads the image from its stream for as long as the image lives, so the
+                // stream is left open for it.
+                MemoryStream m = new MemoryStream(b);
+                return System.Drawing.Image.FromStream(m);
             }
             catch
             {
@@ -228,9 +228,7 @@ namespace GALMEREX.bll
             {
                 return null;
             }
-            // ReadFile_ returns an empty array rather than null when reading fails, so the null
-            // check never triggers and an unreadable file gives a body whose size and length
-            // fields are 0.
+            // ReadFile_ returns null when the file cannot be read, so no empty body is built.
             byte[] picctx = ReadFile_(picpath);
             if (picctx == null) return null;
             string encodingiso88591 = "iso-8859-1";
@@ -374,8 +372,8 @@ namespace GALMEREX.bll
         }
 
         /// <summary>
-        /// Reads the whole file into memory; returns an empty array, never null, when the file is
-        /// missing or cannot be read.
+        /// Reads the whole file into memory; returns an empty array when the file is missing and
+        /// null when it cannot be read.
         /// </summary>
         private static byte[] ReadFile_(string fileName)
         {
@@ -395,7 +393,7 @@ namespace GALMEREX.bll
             }
             catch
             {
-                return bContent;
+                return null;
             }
             finally
             {
@@ -602,8 +600,9 @@ namespace GALMEREX.bll
                 return HexD800 << 16 | HexDC00;
         }
         /// <summary>
-        /// Parses the code as hex and returns its two-unit UTF-16 string; a trailing "[/e]" is
-        /// removed first, and a code that is not hex leaves the value at 0.
+        /// Parses the code as hex and returns its character: one UTF-16 unit below 0x10000, else a
+        /// surrogate pair; a trailing "[/e]" is removed first, and a code that is not hex leaves
+        /// the value at 0.
         /// </summary>
         private static string EmojiCodeToUTF16String(string EmojiCode)
         {
@@ -620,6 +619,8 @@ namespace GALMEREX.bll
             catch
             {
             }
+            if (tmp > 0 && tmp < 0x10000)
+                return ((char)tmp).ToString();
             int U16Emoji = EmojiToUTF16(tmp);
             // On a little-endian machine the bytes come out as 3D D8 04 DE for the example above,
             // and Encoding.Unicode reads them as the pair D83D DE04.

@@ -307,6 +307,7 @@ namespace GALMEREX.bll
                     // Disposing a transaction that was never committed rolls it back, so a failed
                     // update leaves the table unchanged.
                     if (myTransaction != null) ((IDisposable)myTransaction).Dispose();
+                    ConnClose();
                 }
 
             }
@@ -396,6 +397,9 @@ namespace GALMEREX.bll
                 try
                 {
                     Command.ExecuteNonQuery();
+                    // True once the COMMIT succeeds, even if some rows failed; a failed COMMIT
+                    // leaves the batch to be rolled back on close and returns false.
+                    ProcessSucceeded = true;
                 }
                 catch
                 {
@@ -404,9 +408,6 @@ namespace GALMEREX.bll
 
                 Command.Dispose();
                 ConnClose();
-                // Reaching this point returns true even if some rows or the COMMIT failed; only an
-                // exception thrown outside the try blocks stops it.
-                ProcessSucceeded = true;
             }
             return ProcessSucceeded;
         }

@@ -26,6 +26,7 @@ namespace GALMEREX.bll
         {
             if (dt.Rows.Count > 0)
             {
+                System.IO.StreamWriter strmWriter = null;
                 try
                 {
                     
@@ -34,9 +35,9 @@ namespace GALMEREX.bll
 
                     long totalCount = dt.Rows.Count;
 
-                    // Encoding code page 0 selects the system's default ANSI code page, and false
+                    // The text is written in the caller's encoding, such as "gb2312", and false
                     // means any existing file is overwritten.
-                    System.IO.StreamWriter strmWriter = new System.IO.StreamWriter(savePath, false, System.Text.Encoding.GetEncoding(0));
+                    strmWriter = new System.IO.StreamWriter(savePath, false, System.Text.Encoding.GetEncoding(encoding));
                     string strRow = "";
 
                     int ColumnCount = dt.Columns.Count;
@@ -78,7 +79,12 @@ namespace GALMEREX.bll
                 }
                 catch
                 {
-                    // Any I/O or conversion error turns into a false result.
+                    // Any I/O or conversion error turns into a false result, and the file is
+                    // released even when its last flush fails too.
+                    if (strmWriter != null)
+                    {
+                        try { strmWriter.Close(); } catch { }
+                    }
                     return false;//是否导出成功
                 }
                 

@@ -115,6 +115,7 @@ namespace GALMEREX.Tests
             string span = "<span class=\"emoji emoji1f604\"></span>";
             Assert.Equal("hi" + smile + "!", MyConvertClass.GetEmoji("hi" + span + "!"));
             Assert.Equal(char.ConvertFromUtf32(0x1F1E8) + char.ConvertFromUtf32(0x1F1F3), MyConvertClass.GetEmoji("[e]1f1e8-1f1f3[/e]"));
+            Assert.Equal("\u2600", MyConvertClass.GetEmoji("<span class=\"emoji emoji2600\"></span>"));
             Assert.Equal("[e", MyConvertClass.GetEmoji("[e"));
             Assert.Equal(string.Empty, MyConvertClass.GetEmoji(null));
 

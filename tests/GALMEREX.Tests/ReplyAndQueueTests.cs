@@ -85,14 +85,14 @@ namespace GALMEREX.Tests
         }
 
         [Fact]
-        public void SendWxMsg_queues_plain_text_whole_and_keeps_segments_before_an_unclosed_marker()
+        public void SendWxMsg_queues_plain_text_whole_and_keeps_an_unclosed_marker_as_text()
         {
             MyActionClass.SendWxMsg("没有图片的消息", "@friend");
             Assert.Equal("没有图片的消息", Assert.Single(Sent()).Content);
 
             MainForm.wx.ActionList.Clear();
             MyActionClass.SendWxMsg("前面[图片,broken.png", "@friend");
-            Assert.Equal("前面", Assert.Single(Sent()).Content);
+            Assert.Equal(new[] { "前面", "[图片,broken.png" }, Sent().Select(a => a.Content).ToArray());
         }
     }
 }

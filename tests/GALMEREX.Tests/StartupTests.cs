@@ -66,14 +66,14 @@ namespace GALMEREX.Tests
         }
 
         [Fact]
-        public void GetPage_returns_the_page_or_empty_when_nothing_answers()
+        public void GetPage_returns_the_page_or_fails_when_nothing_answers()
         {
             using (TestServer server = new TestServer((r, rsp) => "1.0.1 版本"))
             {
                 Assert.Equal("1.0.1 版本", Program.GetPage("http://127.0.0.1:" + server.Port + "/GALMEREX/version.txt", Encoding.UTF8));
                 Assert.Equal("/GALMEREX/version.txt", server.Requests[0].Path);
             }
-            Assert.Equal(string.Empty, Program.GetPage("http://127.0.0.1:" + TestServer.FreePort() + "/x.txt", Encoding.UTF8));
+            Assert.ThrowsAny<System.Net.WebException>(() => Program.GetPage("http://127.0.0.1:" + TestServer.FreePort() + "/x.txt", Encoding.UTF8));
         }
     }
 }

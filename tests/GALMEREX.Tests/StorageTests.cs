@@ -1,9 +1,11 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
+using System.Data.SQLite;
 using System.IO;
 using System.Linq;
 using System.Text;
+using System.Windows.Forms;
 using GALMEREX.bll;
 using Xunit;
 
@@ -84,6 +86,19 @@ namespace GALMEREX.Tests
             List<string> stored = helper.Sql_Row("SELECT c1, c2, c10, c11, c13, c14, c15 IS NULL, c18 FROM t_wide");
             Assert.Equal(new[] { "v1", "second", "v10", "", "", "14", "1", "v18" }, stored.ToArray());
             Assert.False(helper.UpdateTable(null, "t_wide"));
+
+            // Another reader holds the file, so the COMMIT cannot take its lock: nothing is stored.
+            using (SQLiteConnection reader = new SQLiteConnection("Data Source=" + Path.Combine(Application.StartupPath, "Data", "WeixinDB")))
+            using (SQLiteCommand read = new SQLiteCommand("BEGIN; SELECT COUNT(*) FROM t_wide;", reader))
+            {
+                reader.Open();
+                read.ExecuteScalar();
+                row[2] = "third";
+                dt.Rows.Clear();
+                dt.Rows.Add(row);
+                Assert.False(helper.UpdateTable(dt, "t_wide"));
+            }
+            Assert.Equal(new[] { "second" }, helper.Sql_Column("SELECT c2 FROM t_wide").ToArray());
         }
 
         [Fact]
@@ -98,8 +113,8 @@ namespace GALMEREX.Tests
             dt.Rows.Add("小红", "好");
 
             Assert.True(ToExcel.WriteExcelByStream(dt, path, "gb2312"));
-            string[] lines = File.ReadAllLines(path, Encoding.GetEncoding(0));
-            Assert.Equal(new[] { "昵称\t内容\t", "小明\t第一行第二行\t", "小红\t好\t" }, lines);
+            string[] lines = Encoding.GetEncoding("gb2312").GetString(File.ReadAllBytes(path)).Split(new[] { Environment.NewLine }, StringSplitOptions.None);
+            Assert.Equal(new[] { "昵称\t内容\t", "小明\t第一行第二行\t", "小红\t好\t", "" }, lines);
 
             File.Delete(path);
             dt.Rows.Clear();

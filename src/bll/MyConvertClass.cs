@@ -5,8 +5,8 @@
  * through ReadFile_, use SubString_Last to take its extension as the image subtype, and return the
  * finished request body as bytes. Emoji handling is a chain: GetEmoji rewrites emoji span tags to
  * [e]code[/e], reads each hex code with ChangUnicodeToUTF16, and turns it into its character (a
- * surrogate pair above 0xFFFF) with EmojiCodeToUTF16String and EmojiToUTF16. GetShortUrl posts a link to a shortening service
- * and falls back to the input.
+ * surrogate pair above 0xFFFF) with EmojiCodeToUTF16String and EmojiToUTF16. GetShortUrl posts a
+ * link to a shortening service and falls back to the input.
  */
 using System;
 using System.Collections.Generic;

@@ -34,7 +34,7 @@ namespace GALMEREX.bll
             // The current rate is held as hundredths truncated toward zero, so a tkRate of 5.678
             // becomes 567 and every later comparison uses 5.67.
             int maxRateInt = (int)(tkRate * 100);
-            double maxRat = maxRateInt / 100d;
+            double maxRate = maxRateInt / 100d;
             string mmCId = string.Empty;
             string mmCName = "通用计划";
             string mmShopKeeperID = string.Empty;
@@ -47,7 +47,6 @@ namespace GALMEREX.bll
             string mmCId_optimization = string.Empty;
             string mmCName_optimization = mmCName;
             string mmShopKeeperID_optimization = string.Empty;
-            bool mmProperties_optimization = true;
             // Both start true, so when no campaign beats the current rate no application is sent.
             bool maxRateCanApply = true;
             bool maxRateCanApply_optimization = true;
@@ -56,23 +55,20 @@ namespace GALMEREX.bll
             string OtherMaxRateId = string.Empty;
             string OtherMaxRateName = string.Empty;
             string MaxRateValue = string.Empty;
-            webtool.MyHttpRequest MyReuest = new webtool.MyHttpRequest();
+            webtool.MyHttpRequest MyRequest = new webtool.MyHttpRequest();
 
             //用于获取高佣金
-            webtool.Ali4.GetCommonCampaignByItemId ItemList = new webtool.Ali4.GetCommonCampaignByItemId();
-            MyReuest.SetDefault();
-            MyReuest.AllowAutoRedirect = true;
+            MyRequest.SetDefault();
+            MyRequest.AllowAutoRedirect = true;
             string getHighCommissionUrl = "http://pub.alimama.com/pubauc/getCommonCampaignByItemId.json?itemId=" + goodsId;
             // Returns the raw JSON listing the campaigns that cover this item, requested with the
             // account cookie.
-            string getHighCommissionResult = MyReuest.HttpRequest(getHighCommissionUrl, MyAliCookie);
-            List<webtool.RefererInfo> refererTemp = new List<webtool.RefererInfo>();
-            refererTemp = MyReuest.RefererData;
+            string getHighCommissionResult = MyRequest.HttpRequest(getHighCommissionUrl, MyAliCookie);
             //计算专属佣金是否高于通用佣金，并选出最高佣金计划
             bool checkgetresult = false;
             // checkgetresult reports whether the JSON parsed; a parse failure or missing Data ends
             // the method with no further request.
-            ItemList = webtool.JsonFormat.Str_To_Class<webtool.Ali4.GetCommonCampaignByItemId>(getHighCommissionResult, out checkgetresult);
+            webtool.Ali4.GetCommonCampaignByItemId ItemList = webtool.JsonFormat.Str_To_Class<webtool.Ali4.GetCommonCampaignByItemId>(getHighCommissionResult, out checkgetresult);
             if (checkgetresult
                 && ItemList != null
                 && ItemList.Data != null
@@ -100,7 +96,7 @@ namespace GALMEREX.bll
                         mmShopKeeperID = retData.ShopKeeperID.ToString();
                         mmProperties = retData.Properties == "否";
                         MaxRateValue = retData.CommissionRate.ToString("0.00") + "%";
-                        maxRat = retData.CommissionRate;
+                        maxRate = retData.CommissionRate;
                     }
                     // The same scan restricted to "否" campaigns; in the example above it ends at
                     // A's 725 while the overall tracker ends at B.
@@ -111,7 +107,7 @@ namespace GALMEREX.bll
                         maxRateCanApply_optimization = retData.Exist;
                         mmCName_optimization = retData.CampaignName;
                         mmShopKeeperID_optimization = retData.ShopKeeperID.ToString();
-                        maxRat = retData.CommissionRate;
+                        maxRate = retData.CommissionRate;
                         MaxRateValue = retData.CommissionRate.ToString("0.00") + "%";
                     }
                 }
@@ -126,14 +122,14 @@ namespace GALMEREX.bll
                 if (mmProperties)
                 {
                     MaxRateValue = (maxRateInt / 100d).ToString("0.00") + "%";
-                    maxRat = maxRateInt / 100d;
+                    maxRate = maxRateInt / 100d;
                     // mmCName stays 通用计划 when no campaign beat the current rate or the winner
                     // carries that name; only then is the joined competitor found above left.
                     if (mmCName == "通用计划" && OtherMaxRateId != string.Empty)
                     {
                         string pubCampaignId = string.Empty;
                         int pageIndex = 1;
-                        bool getSen = false;
+                        bool found = false;
                         // Reads pages of 100 joined campaigns with status 2, from page 1 up to
                         // page 99. The loop stops at the page reported as last or once the
                         // competitor is found; a page that fails to parse or comes back empty does
@@ -141,11 +137,11 @@ namespace GALMEREX.bll
                         for (int i = 1; i < 100; i++)
                         {
                             pageIndex = i;
-                            MyReuest.SetDefault();
+                            MyRequest.SetDefault();
                             getHighCommissionUrl = "http://pub.alimama.com/campaign/joinedCampaigns.json?toPage=" + pageIndex + "&status=2&perPageSize=100&t=" + UNIX_TIMESTAMP(DateTime.Now) +
                                                                                        "&pvid=&_tb_token_=" + MyAliCookie.GetCookieValue("_tb_token_") +
                                                                                        "&_input_charset=utf-8&nickname=" + System.Web.HttpUtility.UrlEncode(pubNicname, Encoding.UTF8);
-                            getHighCommissionResult = MyReuest.HttpRequest(getHighCommissionUrl, MyAliCookie);
+                            getHighCommissionResult = MyRequest.HttpRequest(getHighCommissionUrl, MyAliCookie);
                             webtool.Ali11.JoinedCampaigns retValue = webtool.JsonFormat.Str_To_Class<webtool.Ali11.JoinedCampaigns>(getHighCommissionResult, out checkpostresult);
                             if (checkpostresult && retValue != null
                                 && retValue.Data != null
@@ -153,32 +149,32 @@ namespace GALMEREX.bll
                                 && retValue.Data.Pagelist.Length > 0
                                 )
                             {
-                                foreach (webtool.Ali11.Pagelist retName in retValue.Data.Pagelist)
+                                foreach (webtool.Ali11.Pagelist joined in retValue.Data.Pagelist)
                                 {
                                     // The match is on CampaignId, but the exit request needs the
                                     // joined entry's own Id.
-                                    if (retName.CampaignId.ToString() == OtherMaxRateId)
+                                    if (joined.CampaignId.ToString() == OtherMaxRateId)
                                     {
-                                        pubCampaignId = retName.Id.ToString();
-                                        getSen = true;
+                                        pubCampaignId = joined.Id.ToString();
+                                        found = true;
                                         break;
                                     }
                                 }
-                                if (retValue.Data.Paginator.LastPage == pageIndex || getSen == true)
+                                if (retValue.Data.Paginator.LastPage == pageIndex || found == true)
                                     break;
                             }
                         }
                         // Only a found entry triggers the exit POST.
                         if (pubCampaignId != string.Empty)
                         {
-                            MyReuest.SetDefault();
-                            MyReuest.Method = "POST";
+                            MyRequest.SetDefault();
+                            MyRequest.Method = "POST";
                             postData = string.Empty;
                             postData += "pubCampaignid=" + pubCampaignId;
                             postData += "&t=" + UNIX_TIMESTAMP(DateTime.Now);
                             postData += "&_tb_token_=" + MyAliCookie.GetCookieValue("_tb_token_");
-                            MyReuest.PostData = Encoding.UTF8.GetBytes(postData);
-                            getHighCommissionResult = MyReuest.HttpRequest("http://pub.alimama.com/campaign/exitCampaign.json", MyAliCookie);
+                            MyRequest.PostData = Encoding.UTF8.GetBytes(postData);
+                            getHighCommissionResult = MyRequest.HttpRequest("http://pub.alimama.com/campaign/exitCampaign.json", MyAliCookie);
                         }
                     }
 
@@ -188,8 +184,8 @@ namespace GALMEREX.bll
                         // Applies only when the best campaign's Exist was false.
                         // Properties.Settings.Default.reason is sent as the application text, and
                         // pvId is passed through as received.
-                        MyReuest.SetDefault();
-                        MyReuest.Method = "POST";
+                        MyRequest.SetDefault();
+                        MyRequest.Method = "POST";
                         postData = string.Empty;
                         postData += "campId=" + mmCId;
                         postData += "&keeperid=" + mmShopKeeperID;
@@ -197,8 +193,8 @@ namespace GALMEREX.bll
                         postData += "&t=" + UNIX_TIMESTAMP(DateTime.Now);
                         postData += "&_tb_token_=" + MyAliCookie.GetCookieValue("_tb_token_");
                         postData += "&pvid=" + pvId;
-                        MyReuest.PostData = Encoding.UTF8.GetBytes(postData);
-                        getHighCommissionResult = MyReuest.HttpRequest("http://pub.alimama.com/pubauc/applyForCommonCampaign.json", MyAliCookie);
+                        MyRequest.PostData = Encoding.UTF8.GetBytes(postData);
+                        getHighCommissionResult = MyRequest.HttpRequest("http://pub.alimama.com/pubauc/applyForCommonCampaign.json", MyAliCookie);
                     }
                 }
                 #endregion
@@ -211,12 +207,12 @@ namespace GALMEREX.bll
                     if (mmCId_optimization != string.Empty)
                     {
                         MaxRateValue = (maxRateInt_optimization / 100d).ToString("0.00") + "%";
-                        maxRat = maxRateInt_optimization / 100d;
+                        maxRate = maxRateInt_optimization / 100d;
                     }
                     else
                     {
                         MaxRateValue = (maxRateInt / 100d).ToString("0.00") + "%";
-                        maxRat = maxRateInt / 100d;
+                        maxRate = maxRateInt / 100d;
                     }
                     // Leaves the competitor only when no "否" campaign beat the current rate,
                     // because then mmCName_optimization keeps its starting name.
@@ -224,17 +220,17 @@ namespace GALMEREX.bll
                     {
                         string pubCampaignId = string.Empty;
                         int pageIndex = 1;
-                        bool getSen = false;
+                        bool found = false;
                         // The same paging search as in the first region: up to 99 pages, stopping
                         // at the last page or on a match.
                         for (int i = 1; i < 100; i++)
                         {
                             pageIndex = i;
-                            MyReuest.SetDefault();
+                            MyRequest.SetDefault();
                             getHighCommissionUrl = "http://pub.alimama.com/campaign/joinedCampaigns.json?toPage=" + pageIndex + "&status=2&perPageSize=100&t=" + UNIX_TIMESTAMP(DateTime.Now) +
                                                                                "&pvid=&_tb_token_=" + MyAliCookie.GetCookieValue("_tb_token_") +
                                                                                "&_input_charset=utf-8&nickname=" + System.Web.HttpUtility.UrlEncode(pubNicname, Encoding.UTF8);
-                            getHighCommissionResult = MyReuest.HttpRequest(getHighCommissionUrl, MyAliCookie);
+                            getHighCommissionResult = MyRequest.HttpRequest(getHighCommissionUrl, MyAliCookie);
                             webtool.Ali11.JoinedCampaigns retValue = webtool.JsonFormat.Str_To_Class<webtool.Ali11.JoinedCampaigns>(getHighCommissionResult, out checkpostresult);
                             if (checkpostresult && retValue != null
                                 && retValue.Data != null
@@ -242,37 +238,37 @@ namespace GALMEREX.bll
                                 && retValue.Data.Pagelist.Length > 0
                                 )
                             {
-                                foreach (webtool.Ali11.Pagelist retName in retValue.Data.Pagelist)
+                                foreach (webtool.Ali11.Pagelist joined in retValue.Data.Pagelist)
                                 {
-                                    if (retName.CampaignId.ToString() == OtherMaxRateId)
+                                    if (joined.CampaignId.ToString() == OtherMaxRateId)
                                     {
-                                        pubCampaignId = retName.Id.ToString();
-                                        getSen = true;
+                                        pubCampaignId = joined.Id.ToString();
+                                        found = true;
                                         break;
                                     }
                                 }
-                                if (retValue.Data.Paginator.LastPage == pageIndex || getSen == true)
+                                if (retValue.Data.Paginator.LastPage == pageIndex || found == true)
                                     break;
                             }
                         }
                         if (pubCampaignId != string.Empty)
                         {
-                            MyReuest.SetDefault();
-                            MyReuest.Method = "POST";
+                            MyRequest.SetDefault();
+                            MyRequest.Method = "POST";
                             postData = string.Empty;
                             postData += "pubCampaignid=" + pubCampaignId;
                             postData += "&t=" + UNIX_TIMESTAMP(DateTime.Now);
                             postData += "&_tb_token_=" + MyAliCookie.GetCookieValue("_tb_token_");
-                            MyReuest.PostData = Encoding.UTF8.GetBytes(postData);
-                            getHighCommissionResult = MyReuest.HttpRequest("http://pub.alimama.com/campaign/exitCampaign.json", MyAliCookie);
+                            MyRequest.PostData = Encoding.UTF8.GetBytes(postData);
+                            getHighCommissionResult = MyRequest.HttpRequest("http://pub.alimama.com/campaign/exitCampaign.json", MyAliCookie);
                         }
                     }
                     // Applies for the best "否" campaign when one was found and its Exist was
                     // false.
                     if (maxRateCanApply_optimization == false && mmCId_optimization != string.Empty)
                     {
-                        MyReuest.SetDefault();
-                        MyReuest.Method = "POST";
+                        MyRequest.SetDefault();
+                        MyRequest.Method = "POST";
                         postData = string.Empty;
                         postData += "campId=" + mmCId_optimization;
                         postData += "&keeperid=" + mmShopKeeperID_optimization;
@@ -280,16 +276,16 @@ namespace GALMEREX.bll
                         postData += "&t=" + UNIX_TIMESTAMP(DateTime.Now);
                         postData += "&_tb_token_=" + MyAliCookie.GetCookieValue("_tb_token_");
                         postData += "&pvid=" + pvId;
-                        MyReuest.PostData = Encoding.UTF8.GetBytes(postData);
-                        getHighCommissionResult = MyReuest.HttpRequest("http://pub.alimama.com/pubauc/applyForCommonCampaign.json", MyAliCookie);
+                        MyRequest.PostData = Encoding.UTF8.GetBytes(postData);
+                        getHighCommissionResult = MyRequest.HttpRequest("http://pub.alimama.com/pubauc/applyForCommonCampaign.json", MyAliCookie);
                     }
                     //申请高效计划
                     if (maxRateCanApply == false && mmCId != string.Empty)
                     {
                         // Applies for the overall best only when its Exist was false, like the
                         // two applications above.
-                        MyReuest.SetDefault();
-                        MyReuest.Method = "POST";
+                        MyRequest.SetDefault();
+                        MyRequest.Method = "POST";
                         postData = string.Empty;
                         postData += "campId=" + mmCId;
                         postData += "&keeperid=" + mmShopKeeperID;
@@ -297,8 +293,8 @@ namespace GALMEREX.bll
                         postData += "&t=" + UNIX_TIMESTAMP(DateTime.Now);
                         postData += "&_tb_token_=" + MyAliCookie.GetCookieValue("_tb_token_");
                         postData += "&pvid=" + pvId;
-                        MyReuest.PostData = Encoding.UTF8.GetBytes(postData);
-                        getHighCommissionResult = MyReuest.HttpRequest("http://pub.alimama.com/pubauc/applyForCommonCampaign.json", MyAliCookie);
+                        MyRequest.PostData = Encoding.UTF8.GetBytes(postData);
+                        getHighCommissionResult = MyRequest.HttpRequest("http://pub.alimama.com/pubauc/applyForCommonCampaign.json", MyAliCookie);
                     }
                 }
                 #endregion

@@ -23,7 +23,7 @@ namespace GALMEREX
         {
             try
             {
-                HttpWebRequest wReq = (HttpWebRequest)WebRequest.Create(url.ToString());
+                HttpWebRequest wReq = (HttpWebRequest)WebRequest.Create(url);
                 wReq.ServicePoint.Expect100Continue = true;
                 wReq.Method = "GET";				//也可以使用POST等 
                 wReq.Timeout = 5000;  //5秒超时
@@ -188,10 +188,7 @@ namespace GALMEREX
         private static long UNIX_TIMESTAMP(DateTime dateTime)
         {
             System.DateTime time1 = System.DateTime.Parse("1970-01-01 08:00:00");
-            long time2 = dateTime.Ticks;
-            long time3 = time2 - time1.Ticks;
-            long time4 = time3 / 10000000;
-            return time4;
+            return (dateTime.Ticks - time1.Ticks) / 10000000;
         }
 
         /// <summary>
@@ -227,7 +224,6 @@ namespace GALMEREX
             try
             {
                 string newversion = string.Empty;
-                string Prourlstr = string.Empty;
                 newversion = GetPage(Properties.Settings.Default.ServerPath + MyForm.UpdateForm.ProName + "/version.txt", System.Text.Encoding.Default);
                 updatelog = GetPage(Properties.Settings.Default.ServerPath + MyForm.UpdateForm.ProName + "/log.txt", System.Text.Encoding.Default);
                 if (newversion.Trim().ToLower() != Properties.Settings.Default.ver.Trim().ToLower())

@@ -2,9 +2,9 @@
  * Static helpers that turn values from one form into another: MD5 hex digests, deep copies through
  * a JSON round trip, local-time Unix timestamps in seconds or milliseconds, Base64 images, URL
  * encoding, and substring cuts between marker strings. The two multipart builders read a file
- * through ReadFile_, use SubString_Last to take its extension as the image subtype, and return the
+ * through ReadFile, use SubString_Last to take its extension as the image subtype, and return the
  * finished request body as bytes. Emoji handling is a chain: GetEmoji rewrites emoji span tags to
- * [e]code[/e], reads each hex code with ChangUnicodeToUTF16, and turns it into its character (a
+ * [e]code[/e], reads each hex code with ChangeUnicodeToUTF16, and turns it into its character (a
  * surrogate pair above 0xFFFF) with EmojiCodeToUTF16String and EmojiToUTF16. GetShortUrl posts a
  * link to a shortening service and falls back to the input.
  */
@@ -67,11 +67,10 @@ namespace GALMEREX.bll
         {
             // Shifting the epoch to local time cancels the local offset, because time is local
             // too; e.g. one second after that local epoch gives 1000.
-            DateTime now = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1, 0, 0, 0, 0));
+            DateTime epoch = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1, 0, 0, 0, 0));
             // A tick is 100 ns, so dividing by 10000 gives milliseconds; integer division
             // truncates toward zero.
-            long ct = (time.Ticks - now.Ticks) / 10000;
-            return ct;
+            return (time.Ticks - epoch.Ticks) / 10000;
         }
 
         /// <summary>
@@ -80,9 +79,8 @@ namespace GALMEREX.bll
         /// </summary>
         public static long UNIX_TIMESTAMP_10(DateTime time)
         {
-            DateTime now = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1, 0, 0, 0, 0));
-            long ct = (time.Ticks - now.Ticks) / 10000000;
-            return ct;
+            DateTime epoch = TimeZone.CurrentTimeZone.ToLocalTime(new DateTime(1970, 1, 1, 0, 0, 0, 0));
+            return (time.Ticks - epoch.Ticks) / 10000000;
         }
 
         /// <summary>
@@ -92,11 +90,9 @@ namespace GALMEREX.bll
         /// <returns>C#格式时间</returns>
         public static DateTime ConvertLongDateTime10(long d)
         {
-            DateTime dateTimeStart = DateTime.MinValue;
-            // The first assignment is replaced at once; the result is the local-time epoch plus d
-            // seconds, e.g. d = 60 gives one minute after the epoch in local time.
-            dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddSeconds(d);
-            return dateTimeStart;
+            // The local-time epoch plus d seconds, e.g. d = 60 gives one minute after the epoch in
+            // local time.
+            return TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddSeconds(d);
         }
 
         /// <summary>
@@ -104,9 +100,7 @@ namespace GALMEREX.bll
         /// </summary>
         public static DateTime ConvertLongDateTime13(long d)
         {
-            DateTime dateTimeStart = DateTime.MinValue;
-            dateTimeStart = TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddMilliseconds(d);
-            return dateTimeStart;
+            return TimeZone.CurrentTimeZone.ToLocalTime(new System.DateTime(1970, 1, 1)).AddMilliseconds(d);
         }
 
         /// <summary>
@@ -228,62 +222,62 @@ namespace GALMEREX.bll
             {
                 return null;
             }
-            // ReadFile_ returns null when the file cannot be read, so no empty body is built.
-            byte[] picctx = ReadFile_(picpath);
+            // ReadFile returns null when the file cannot be read, so no empty body is built.
+            byte[] picctx = ReadFile(picpath);
             if (picctx == null) return null;
             string encodingiso88591 = "iso-8859-1";
             //定义HttpContent数据开始分界线
             //注意格式--开始分界线--的--前面不能有空格！同理HttpContent数据结束发分界线
-            string stratMarker = string.Format("--{0}", boundary);
+            string startMarker = string.Format("--{0}", boundary);
             string endMarker = string.Format("--{0}--", boundary);
             // The text after the last "." in the path becomes the subtype in both "image/..."
             // fields, so a path without a dot puts the whole path there.
             string picKindName = SubString_Last(picpath, ".", "");
 
             StringBuilder sb = new StringBuilder();
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "id"));
             sb.AppendLine();
             sb.AppendLine("WU_FILE_0");
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "name"));
             sb.AppendLine();
             sb.AppendLine(picname);
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "type"));
             sb.AppendLine();
             sb.AppendLine("image/" + picKindName);
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "lastModifiedDate"));
             sb.AppendLine();
             // RFC 1123 format ("r") of the current UTC time is used as the lastModifiedDate value.
             sb.AppendLine(DateTime.Now.ToUniversalTime().ToString("r"));
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "size"));
             sb.AppendLine();
             // Size is the byte count of the file, the same value used for TotalLen and DataLen in
             // the request JSON below.
             sb.AppendLine(picctx.Length.ToString());
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "mediatype"));
             sb.AppendLine();
             sb.AppendLine("doc");
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "uploadmediarequest"));
             sb.AppendLine();
             // The JSON is built by concatenation, so uin and ClientMediaId are written unquoted
             // and must already be valid JSON numbers, and sid, skey and DeviceID must not contain
             // quotes. The whole file goes in one part, starting at position 0.
             sb.AppendLine("{\"BaseRequest\":{\"Uin\":" + uin + ",\"Sid\":\"" + sid + "\",\"Skey\":\"" + skey + "\",\"DeviceID\":\"" + DeviceID + "\"},\"ClientMediaId\":" + ClientMediaId + ",\"TotalLen\":" + picctx.Length + ",\"StartPos\":0,\"DataLen\":" + picctx.Length + ",\"MediaType\":4}");
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "webwx_data_ticket"));
             sb.AppendLine();
             sb.AppendLine(ticket);
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "pass_ticket"));
             sb.AppendLine();
             sb.AppendLine("undefined");
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"; filename=\"{1}\"", "filename", picname));
             sb.AppendLine("Content-Type: image/" + picKindName);
             sb.AppendLine();
@@ -311,54 +305,54 @@ namespace GALMEREX.bll
             {
                 return null;
             }
-            byte[] picctx = ReadFile_(picpath);
+            byte[] picctx = ReadFile(picpath);
             if (picctx == null) return null;
             string encodingiso88591 = "iso-8859-1";
             //定义HttpContent数据开始分界线
             //注意格式--开始分界线--的--前面不能有空格！同理HttpContent数据结束发分界线
-            string stratMarker = string.Format("--{0}", boundary);
+            string startMarker = string.Format("--{0}", boundary);
             string endMarker = string.Format("--{0}--", boundary);
             string picKindName = SubString_Last(picpath, ".", "");
 
             StringBuilder sb = new StringBuilder();
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "id"));
             sb.AppendLine();
             sb.AppendLine("WU_FILE_0");
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "name"));
             sb.AppendLine();
             sb.AppendLine(picname);
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "type"));
             sb.AppendLine();
             sb.AppendLine("image/" + picKindName);
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "lastModifiedDate"));
             sb.AppendLine();
             sb.AppendLine(DateTime.Now.ToUniversalTime().ToString("r"));
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "size"));
             sb.AppendLine();
             sb.AppendLine(picctx.Length.ToString());
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "mediatype"));
             sb.AppendLine();
             // This mediatype value is the only difference from getMultipartContentGif.
             sb.AppendLine("pic");
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "uploadmediarequest"));
             sb.AppendLine();
             sb.AppendLine("{\"BaseRequest\":{\"Uin\":" + uin + ",\"Sid\":\"" + sid + "\",\"Skey\":\"" + skey + "\",\"DeviceID\":\"" + DeviceID + "\"},\"ClientMediaId\":" + ClientMediaId + ",\"TotalLen\":" + picctx.Length + ",\"StartPos\":0,\"DataLen\":" + picctx.Length + ",\"MediaType\":4}");
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "webwx_data_ticket"));
             sb.AppendLine();
             sb.AppendLine(ticket);
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"", "pass_ticket"));
             sb.AppendLine();
             sb.AppendLine("undefined");
-            sb.AppendLine(stratMarker);
+            sb.AppendLine(startMarker);
             sb.AppendLine(string.Format("Content-Disposition: form-data; name=\"{0}\"; filename=\"{1}\"", "filename", picname));
             sb.AppendLine("Content-Type: image/" + picKindName);
             sb.AppendLine();
@@ -375,7 +369,7 @@ namespace GALMEREX.bll
         /// Reads the whole file into memory; returns an empty array when the file is missing and
         /// null when it cannot be read.
         /// </summary>
-        private static byte[] ReadFile_(string fileName)
+        private static byte[] ReadFile(string fileName)
         {
             if (!File.Exists(fileName)) return new byte[0];
 
@@ -486,13 +480,13 @@ namespace GALMEREX.bll
                             i = i + 3;
                             // Reads the hex code after "[e]" and appends its character; the
                             // returned index points just past the code.
-                            i = ChangUnicodeToUTF16(paramContent, sb, tmps, i);
+                            i = ChangeUnicodeToUTF16(paramContent, sb, tmps, i);
                             // A "-" joins a second code, so "[e]aaaa-bbbb[/e]" gives two
                             // characters in a row.
                             if (i < paramContent.Length && paramContent[i] == '-')
                             {
                                 i++;
-                                i = ChangUnicodeToUTF16(paramContent, sb, tmps, i);
+                                i = ChangeUnicodeToUTF16(paramContent, sb, tmps, i);
                             }
                             // On a complete "[/e]" the marker is skipped and the loop restarts; if
                             // it is absent, the character at i is copied as ordinary text.
@@ -526,7 +520,7 @@ namespace GALMEREX.bll
         /// Takes up to four characters without checking them, then up to two more that are not "-"
         /// or "[", so codes of 4 to 6 hex digits are read, e.g. "1f604" stops at the "[" of "[/e]".
         /// </summary>
-        private static int ChangUnicodeToUTF16(string paramContent, StringBuilder sb, StringBuilder tmps, int i)
+        private static int ChangeUnicodeToUTF16(string paramContent, StringBuilder sb, StringBuilder tmps, int i)
         {
             // Each step checks the length first, so a code cut short at the end of the string
             // yields fewer characters rather than an exception.
@@ -634,20 +628,18 @@ namespace GALMEREX.bll
         /// </summary>
         public static string GetShortUrl(string url)
         {
-            string tempurl = url;
             MyHttpRequest httpr = new MyHttpRequest();
             httpr.Method = "POST";
             // The link is sent as a form field named smallurl, URL-encoded as UTF-8.
             httpr.PostData = System.Text.Encoding.UTF8.GetBytes("smallurl=" + HttpUtility.UrlEncode(url, Encoding.UTF8));
             string res = httpr.HttpRequest("http://00o.cn/api.php",null);
-            ShortInfo shortinfo = new ShortInfo();
             bool flag = false;
-            shortinfo=JsonFormat.Str_To_Class<ShortInfo>(res, out flag);
+            ShortInfo shortinfo = JsonFormat.Str_To_Class<ShortInfo>(res, out flag);
             // Str_To_Class reports success through flag, and the short link is used only when
             // parsing succeeded and Url is non-empty.
             if (flag && !string.IsNullOrEmpty(shortinfo.Url))
                 return shortinfo.Url;
-            return tempurl;
+            return url;
         }
     }
 }

@@ -30,12 +30,12 @@ namespace GALMEREX.bll
         /// <summary>
         /// 判断回复内容
         /// </summary>
-        /// <param name="contentr"></param>
+        /// <param name="content"></param>
         /// <param name="username"></param>
         /// <param name="nicname"></param>
         /// <param name="type">0群，1朋友</param>
         /// <param name="msgusername"></param>
-        public static void CheckReplyContent(string contentr, string username, string nicname, int type, string msgusername)
+        public static void CheckReplyContent(string content, string username, string nicname, int type, string msgusername)
         {
             // The whitelist is checked before the reply type, so a whitelisted sender gets no
             // reply in either a group or a private chat.
@@ -67,7 +67,7 @@ namespace GALMEREX.bll
                 {
                     // Rules are tried in list order and the break means at most one reply is sent
                     // per message, even when several keys would match.
-                    if (ContentContains(rcf.Key, contentr, out str))
+                    if (ContentContains(rcf.Key, content, out str))
                     {
                         // Every "[昵称]" placeholder in the reply text is replaced by the nicname
                         // argument, and the reply goes to msgusername, the chat the message came
@@ -83,7 +83,7 @@ namespace GALMEREX.bll
                 MyInfoClass.ReplyContentInfo[] ReplyContentList = MyForm.MainForm.ReplyContentFriendsList.ToArray();
                 foreach (MyInfoClass.ReplyContentInfo rcf in ReplyContentList)
                 {
-                    if (ContentContains(rcf.Key, contentr, out str))
+                    if (ContentContains(rcf.Key, content, out str))
                     {
                         MyActionClass.SendWxMsg(rcf.ReplyContent.Replace("[昵称]", nicname), msgusername);
                         break;
@@ -925,13 +925,10 @@ namespace GALMEREX.bll
                 MyInfoClass.wxGroupInfo g = MyForm.MainForm.wx.GroupList.Find(x => x.UserName == groupusername);
 
                 if (g == null) return false;
-                bool b = false;
                 // An OwnerUin of 0 is treated as unknown and skips straight to the ChatRoomOwner
                 // test. For example, OwnerUin 0 with ChatRoomOwner equal to username still returns
                 // true.
-                b = g.OwnerUin != 0 && g.OwnerUin.ToString() == User_UserNameToUin(username) ? true : g.ChatRoomOwner == username ? true : false;
-                if (b) return true;
-                return false;
+                return g.OwnerUin != 0 && g.OwnerUin.ToString() == User_UserNameToUin(username) || g.ChatRoomOwner == username;
 
             }
         }

@@ -306,7 +306,7 @@ namespace GALMEREX.bll
                     selectCommand.Dispose();
                     // Disposing a transaction that was never committed rolls it back, so a failed
                     // update leaves the table unchanged.
-                    if (myTransaction != null) ((IDisposable)myTransaction).Dispose();
+                    if (myTransaction != null) myTransaction.Dispose();
                     ConnClose();
                 }
 

@@ -33,8 +33,6 @@ namespace GALMEREX.bll
                     rowRead = 0;
                     percent = 0;
 
-                    long totalCount = dt.Rows.Count;
-
                     // The text is written in the caller's encoding, such as "gb2312", and false
                     // means any existing file is overwritten.
                     strmWriter = new System.IO.StreamWriter(savePath, false, System.Text.Encoding.GetEncoding(encoding));

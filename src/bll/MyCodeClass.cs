@@ -5,7 +5,7 @@
 namespace GALMEREX.bll
 {
     /// <summary> 
-    /// tparam 参考代码。 
+    /// 参考代码。
     /// </summary>
     public class MyCodeClass
     {

@@ -16,47 +16,47 @@ using System.Collections.Generic;
 namespace GALMEREX.bll
 {
     /// <summary> 
-    /// tparam 配置类：配置当前微信相关信息。 
+    /// 配置类：配置当前微信相关信息。
     /// </summary>
     [Serializable]
     public class MyConfigInfoClass
     {
         /// <summary>
-        /// tname 获取完整的Cookies 
+        /// 获取完整的Cookies
         /// </summary>
         public MyHttpCookie wxCookie = new MyHttpCookie();
         /// <summary>
-        /// tname qCode函数的UUID 
+        /// qCode函数的UUID
         /// </summary>
         public string uuid = string.Empty;
 
         /// <summary>
-        /// tname 请求所属的域名
+        /// 请求所属的域名
         /// </summary>
         public string domain = String.Empty;
        
         /// <summary>
-        /// tname 请求数据中的sym关键字
+        /// 请求数据中的sym关键字
         /// </summary>
         public string sym = String.Empty;
 
         /// <summary>
-        /// tname 请求数据中的Skey关键字
+        /// 请求数据中的Skey关键字
         /// </summary>
         public string Skey = String.Empty;
 
         /// <summary>
-        /// tname 请求数据中的wxsid关键字
+        /// 请求数据中的wxsid关键字
         /// </summary>
         public string wxsid = String.Empty;
 
         /// <summary>
-        /// tname 请求数据中的pass_ticket关键字
+        /// 请求数据中的pass_ticket关键字
         /// </summary>
         public string pass_ticket = String.Empty;
 
         /// <summary>
-        /// tname 请求数据中的isgrayscale关键字
+        /// 请求数据中的isgrayscale关键字
         /// </summary>
         public string isgrayscale = String.Empty;
 
@@ -67,62 +67,62 @@ namespace GALMEREX.bll
         public string webwx_data_ticket = String.Empty;
         
         /// <summary>
-        ///tname  存放当前登录用户的群列表     
+        /// 存放当前登录用户的群列表
         /// </summary>
         public List<wxGroupInfo> GroupList = new List<wxGroupInfo>();
 
         /// <summary>
-        ///tname  存放当前登录用户的成员     
+        /// 存放当前登录用户的成员
         /// </summary>
         public List<wxUserInfo> UserList = new List<wxUserInfo>();
 
 
         /// <summary>
-        ///tname  存放当前登录用户名ID    
+        /// 存放当前登录用户名ID
         /// </summary>
         public string wxUserName = string.Empty;
 
         /// <summary>
-        ///tname  存放当前登录用自定义的昵称    
+        /// 存放当前登录用自定义的昵称
         /// </summary>
         public string wxNicName = string.Empty;
 
         /// <summary>
-        ///tname  当前登录用户的Uin    
+        /// 当前登录用户的Uin
         /// </summary>
         public string wxUin = string.Empty;
 
         /// <summary>
-        /// tparam 用于设置临时变量，流程使用，实现所有线程使用此变量时。仅允许一个使用。      
+        /// 用于设置临时变量，流程使用，实现所有线程使用此变量时。仅允许一个使用。
         /// </summary>
         public bool groupuserCan = false;
 
 
         /// <summary>
-        /// tparam 节点 是否登录配置成功      
+        /// 节点 是否登录配置成功
         /// </summary>
         public bool islogin = false;
 
 
         
         /// <summary>
-        /// tparam 当前会话值      
+        /// 当前会话值
         /// </summary>
         public List<List_webwxsync> synckey = new List<List_webwxsync>();
 
         /// <summary>
-        /// tparam 待执行的动作列表
+        /// 待执行的动作列表
         /// </summary>
         public List<wxActionInfo> ActionList = new List<wxActionInfo>();
 
         /// <summary>
-        /// tparam 配置系统 方法 index ，索引值。      
+        /// 配置系统 方法 index ，索引值。
         /// </summary>
         public int index = 0;
 
 
         /// <summary>
-        ///tparam  配置系统 时间设置      
+        /// 配置系统 时间设置
         /// </summary>
         public DateTime EndTime = DateTime.Now;
     }

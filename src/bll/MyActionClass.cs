@@ -55,8 +55,8 @@ namespace GALMEREX.bll
             {
                 string conList = Content;
                 List<string> ConLists = new List<string>();
-                string text = string.Empty;
-                string text2 = string.Empty;
+                string textPart = string.Empty;
+                string imageName = string.Empty;
                 try
                 {
                     // Turns "Hi[图片,a.jpg]bye" into "Hi", "图片,a.jpg" and "bye". The text before
@@ -64,13 +64,13 @@ namespace GALMEREX.bll
                     // not blank.
                     while (conList.Contains(@"[图片,"))
                     {
-                        text = conList.Substring(0, conList.IndexOf(@"[图片,"));
-                        ConLists.Add(text);
+                        textPart = conList.Substring(0, conList.IndexOf(@"[图片,"));
+                        ConLists.Add(textPart);
                         conList = conList.Substring(conList.IndexOf(@"[图片,") + @"[图片,".Length);
                         // A marker with no closing ] makes IndexOf return -1 and Substring throw.
                         // The catch below then keeps the rest, marker included, as plain text.
-                        text2 = conList.Substring(0, conList.IndexOf("]"));
-                        ConLists.Add("图片," + text2);
+                        imageName = conList.Substring(0, conList.IndexOf("]"));
+                        ConLists.Add("图片," + imageName);
                         conList = conList.Substring(conList.IndexOf("]") + "]".Length);
                     }
                     if (conList.Trim() != string.Empty)
@@ -90,11 +90,10 @@ namespace GALMEREX.bll
                         continue;
                     if (ListStr.StartsWith("图片,"))
                     {
-                        string text3 = string.Empty;
                         // All the text after the first comma is the file name, commas included.
-                        text3 = ListStr.Substring("图片,".Length).Trim();
+                        string fileName = ListStr.Substring("图片,".Length).Trim();
                         // An image not found in ImageDir is dropped without notice.
-                        if (File.Exists(Application.StartupPath + @"\ImageDir\" + text3))
+                        if (File.Exists(Application.StartupPath + @"\ImageDir\" + fileName))
                         {
                             //发送图片信息
                             MyInfoClass.wxActionInfo wxAction = new MyInfoClass.wxActionInfo();
@@ -105,7 +104,7 @@ namespace GALMEREX.bll
                             // Type 1 marks an image send that carries ImagePath; text sends use
                             // Type 0 with Content.
                             send.Type = 1;
-                            send.ImagePath = Application.StartupPath + @"\ImageDir\" + text3;
+                            send.ImagePath = Application.StartupPath + @"\ImageDir\" + fileName;
                             send.FromUserName = MainForm.wx.wxUserName;
                             send.ToUserName = toUserNameStr;
                             wxAction.ActionData = send;

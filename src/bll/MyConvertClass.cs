@@ -214,7 +214,7 @@ namespace GALMEREX.bll
 
         /// <summary>
         /// Builds the same multipart body as getMultipartContent and differs only in the mediatype
-        /// field, which is "doc" here. Returns null only when the file does not exist.
+        /// field, which is "doc" here. Returns null when the file does not exist or cannot be read.
         /// </summary>
         public static byte[] getMultipartContentGif(string picpath, string picname, string uin, string sid, string skey, string DeviceID, string ClientMediaId, string boundary, string ticket)
         {

@@ -10,7 +10,6 @@
  * are not examined.
  */
 using System;
-using System.Collections.Generic;
 using System.Text;
 
 namespace GALMEREX.bll
